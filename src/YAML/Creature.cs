@@ -55,8 +55,7 @@ public static class Creature
 
 	/// <summary>
 	/// While this flag is set, LoadConfig and SaveConfig leave the synced value alone. This keeps
-	/// YAML that came from the sync, or a reload already in progress, from being pushed back out
-	/// again.
+	/// YAML that came from the sync from being pushed back out again.
 	/// </summary>
 	private static bool _isUpdatingFromSync;
 
@@ -158,13 +157,10 @@ public static class Creature
 			return;
 
 
-		_isUpdatingFromSync = true;
-
+		// The flag stays clear here, so a server publishes the file it just reloaded.
 		LoadConfig();
 		// Listeners reapply the freshly loaded values to the bears.
 		OnConfigReloaded?.Invoke();
-
-		_isUpdatingFromSync = false;
 
 
 		// The success message is only logged for reloads after the player has spawned, not during

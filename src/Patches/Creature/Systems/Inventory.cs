@@ -146,9 +146,9 @@ namespace WildBears.Patches.Creature.Systems
 
                 // Check if respawn is enabled - if so, inventory might be handled elsewhere
                 var creatureConfig = YAML.Creature.GetConfig(creaturePrefabName);
-                // Either respawn flag skips the drop. A missing creature config or null flags
-                // still drop the items.
-                if (creatureConfig != null && 
+                // With respawn enabled, either respawn flag skips the drop. Respawn off, a missing
+                // creature config or null flags still drop the items.
+                if (creatureConfig != null && creatureConfig.RespawnEnabled == true &&
                     (creatureConfig.RespawnSaveInventory == true || 
                      creatureConfig.RespawnDropTombstone == true))
                 {

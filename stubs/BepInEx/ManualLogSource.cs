@@ -1,0 +1,18 @@
+// Stand-in for BepInEx's ManualLogSource (the mod loader is a host: not rebuilt). Prints "[Level  :Source] text" lines.
+namespace BepInEx.Logging
+{
+    public class ManualLogSource
+    {
+        public string SourceName { get; }
+
+        public ManualLogSource(string sourceName) => SourceName = sourceName;
+
+        private void Write(string level, object data) => System.Console.Out.WriteLine($"[{level,-7}:{SourceName}] {data}");
+
+        public void LogInfo(object data) => Write("Info", data);
+        public void LogWarning(object data) => Write("Warning", data);
+        public void LogError(object data) => Write("Error", data);
+        public void LogDebug(object data) => Write("Debug", data);
+        public void LogMessage(object data) => Write("Message", data);
+    }
+}

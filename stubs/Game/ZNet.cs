@@ -1,0 +1,140 @@
+// Stand-in for the game's network classes ZNet, ZNetPeer, ZRoutedRpc and ZPackage (the game is a host: not rebuilt).
+// No sockets: a routed RPC hands its package to the handler registered under that name, nothing more.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public partial class ZNet : MonoBehaviour
+{
+    public static ZNet instance;
+
+    private static long s_nextUid;
+
+    public bool m_isServer = true;
+    public List<ZNetPeer> m_peers = new();
+    private long m_uid;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Awake()
+    {
+        instance = this;
+        m_uid = ++s_nextUid;
+        new ZRoutedRpc(m_isServer) { m_id = m_uid };
+    }
+
+    private void OnDestroy()
+    {
+        if (instance == this) instance = null;
+    }
+
+    public bool IsServer() => m_isServer;
+
+    public bool IsDedicated() => false;
+
+    public List<ZNetPeer> GetPeers() => m_peers;
+
+    public long GetUID() => m_uid;
+
+    // The host calls it when a client joins.
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void RPC_PeerInfo(ZNetPeer peer)
+    {
+        m_peers.Add(peer);
+    }
+}
+
+public partial class ZNetPeer
+{
+    public long m_uid;
+}
+
+public partial class ZRoutedRpc
+{
+    public static ZRoutedRpc instance;
+
+    public const long Everybody = 0L;
+
+    public long m_id;
+    public bool m_server;
+    public Dictionary<string, Action<long, ZPackage>> m_functions = new();
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public ZRoutedRpc(bool server)
+    {
+        m_server = server;
+        instance = this;
+    }
+
+    public void Register(string name, Action<long, ZPackage> f) => m_functions[name] = f;
+
+    public void Register<T>(string name, Action<long, T> f) => m_functions[name] = (sender, package) => f(sender, (T)(object)package);
+
+    public void InvokeRoutedRPC(string methodName, params object[] parameters) => InvokeRoutedRPC(Everybody, methodName, parameters);
+
+    // The package arrives as a receiver would read it off the wire: a fresh package of the same bytes.
+    public void InvokeRoutedRPC(long targetPeerID, string methodName, params object[] parameters)
+    {
+        if (!m_functions.TryGetValue(methodName, out var handler)) return;
+        ZPackage package = parameters.Length > 0 && parameters[0] is ZPackage sent ? new ZPackage(sent.GetArray()) : new ZPackage();
+        handler(m_id, package);
+    }
+}
+
+public partial class ZPackage
+{
+    private readonly MemoryStream m_stream = new();
+    private readonly BinaryWriter m_writer;
+    private readonly BinaryReader m_reader;
+
+    public ZPackage()
+    {
+        m_writer = new BinaryWriter(m_stream);
+        m_reader = new BinaryReader(m_stream);
+    }
+
+    public ZPackage(byte[] data) : this()
+    {
+        m_writer.Write(data);
+        m_stream.Position = 0;
+    }
+
+    public ZPackage(string base64String) : this(Convert.FromBase64String(base64String ?? ""))
+    {
+    }
+
+    public void Write(string data) => m_writer.Write(data ?? "");
+    public void Write(int data) => m_writer.Write(data);
+    public void Write(long data) => m_writer.Write(data);
+    public void Write(float data) => m_writer.Write(data);
+    public void Write(bool data) => m_writer.Write(data);
+
+    public void Write(byte[] array)
+    {
+        m_writer.Write(array.Length);
+        m_writer.Write(array);
+    }
+
+    public void Write(ZPackage pkg) => Write(pkg.GetArray());
+
+    public string ReadString() => m_reader.ReadString();
+    public int ReadInt() => m_reader.ReadInt32();
+    public long ReadLong() => m_reader.ReadInt64();
+    public float ReadSingle() => m_reader.ReadSingle();
+    public bool ReadBool() => m_reader.ReadBoolean();
+    public byte[] ReadByteArray() => m_reader.ReadBytes(m_reader.ReadInt32());
+    public ZPackage ReadPackage() => new(ReadByteArray());
+
+    public byte[] GetArray()
+    {
+        m_writer.Flush();
+        return m_stream.ToArray();
+    }
+
+    public string GetBase64() => Convert.ToBase64String(GetArray());
+
+    public void SetPos(int pos) => m_stream.Position = pos;
+
+    public int Size() => (int)m_stream.Length;
+}
