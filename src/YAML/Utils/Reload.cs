@@ -75,7 +75,15 @@ public static class Reload
 
 		lock (ReloadLock)
 		{
-			string? text = ReadText(e.FullPath);
+			// A save may still be writing the file (an emptied or half-written file reads differently):
+			// read until two reads 50 ms apart agree, so one save runs one reload of the saved text.
+			string? text = ReadText(e.FullPath), saving;
+			do
+			{
+				saving = text;
+				Thread.Sleep(50);
+				text = ReadText(e.FullPath);
+			} while (text != saving);
 			if (text == null || (LastText.TryGetValue(e.Name, out var lastText) && lastText == text))
 				return;
 
