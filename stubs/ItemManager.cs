@@ -376,7 +376,6 @@ namespace ItemManager
                     recipe.m_amount = itemRecipe.CraftAmount;
                     recipe.m_enabled = true;
                     recipe.m_craftingStation = craftingStation;
-                    recipe.m_repairStation = craftingStation;
                     recipe.m_minStationLevel = station.level;
                     recipe.m_requireOnlyOneIngredient = itemRecipe.RequireOnlyOneIngredient;
                     recipe.m_qualityResultAmountMultiplier = itemRecipe.QualityResultAmountMultiplier;

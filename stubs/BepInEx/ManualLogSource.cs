@@ -10,9 +10,6 @@ namespace BepInEx.Logging
         private void Write(string level, object data) => System.Console.Out.WriteLine($"[{level,-7}:{SourceName}] {data}");
 
         public void LogInfo(object data) => Write("Info", data);
-        public void LogWarning(object data) => Write("Warning", data);
         public void LogError(object data) => Write("Error", data);
-        public void LogDebug(object data) => Write("Debug", data);
-        public void LogMessage(object data) => Write("Message", data);
     }
 }

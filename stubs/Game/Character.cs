@@ -81,15 +81,6 @@ public partial class Character : MonoBehaviour
 
     public Vector3 GetCenterPoint() => transform.position;
 
-    public float GetHealth() =>
-        m_nview != null && m_nview.IsValid() ? m_nview.GetZDO().GetFloat(ZDOVars.s_health, m_health) : m_health;
-
-    public void SetHealth(float health)
-    {
-        if (m_nview != null && m_nview.IsValid()) m_nview.GetZDO().Set(ZDOVars.s_health, health);
-        else m_health = health;
-    }
-
     [MethodImpl(MethodImplOptions.NoInlining)]
     public virtual void Jump(bool force = false)
     {
@@ -169,6 +160,4 @@ public partial class Player : Humanoid
 public partial interface IDoodadController
 {
     void OnUseStop(Player player);
-    Component GetControlledComponent();
-    bool IsValid();
 }

@@ -54,15 +54,6 @@ public partial class Sadle : MonoBehaviour, IDoodadController
         player.m_doodadController = null;
         if (m_user == player) m_user = null;
     }
-
-    // The seated player (the game keeps the rider's id; the stand-in keeps the player).
-    public Player GetUser() => m_user;
-
-    public bool HaveValidUser() => m_user != null && m_user.m_doodadController as Sadle == this;
-
-    public Component GetControlledComponent() => m_character;
-
-    public bool IsValid() => this != null;
 }
 
 public partial class Tameable : MonoBehaviour
@@ -70,7 +61,6 @@ public partial class Tameable : MonoBehaviour
     public float m_fedDuration = 30f;
     public float m_tamingTime = 1800f;
     public bool m_startsTamed;
-    public bool m_commandable;
 
     public Character m_character;
     public ZNetView m_nview;

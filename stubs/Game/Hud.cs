@@ -17,24 +17,13 @@ public partial class Terminal : MonoBehaviour
     {
         public string Command;
         public string Description;
-        public bool IsCheat;
-        public bool IsNetwork;
-        public bool OnlyServer;
-        public bool IsSecret;
-        public bool AllowInDevBuild;
         private readonly ConsoleEvent action;
 
-        public ConsoleCommand(string command, string description, ConsoleEvent action, bool isCheat = false, bool isNetwork = false,
-            bool onlyServer = false, bool isSecret = false, bool allowInDevBuild = false)
+        public ConsoleCommand(string command, string description, ConsoleEvent action)
         {
             Command = command;
             Description = description;
             this.action = action;
-            IsCheat = isCheat;
-            IsNetwork = isNetwork;
-            OnlyServer = onlyServer;
-            IsSecret = isSecret;
-            AllowInDevBuild = allowInDevBuild;
             commands[command.ToLower()] = this;
         }
 

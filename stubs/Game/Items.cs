@@ -53,8 +53,6 @@ public partial class ItemDrop : MonoBehaviour
 
         public SharedData m_shared = new();
         public int m_stack = 1;
-        public int m_quality = 1;
-        public float m_durability = 100f;
         public GameObject m_dropPrefab;
 
         // A copy of this stack that shares the item's SharedData, as in the game.
@@ -89,7 +87,6 @@ public partial class ItemDrop : MonoBehaviour
             public float m_backstabBonus = 4f;
             public int m_toolTier;
             public Attack m_attack = new();
-            public Attack m_secondaryAttack = new();
             public float m_aiAttackRange = 2f;
             public float m_aiAttackRangeMin;
             public float m_aiAttackInterval = 2f;
@@ -124,7 +121,6 @@ public partial class ItemDrop : MonoBehaviour
 
 public partial class Attack
 {
-    public string m_attackAnimation = "";
     public float m_attackStamina = 20f;
     public float m_attackHealth;
     public float m_attackHealthPercentage;
@@ -178,8 +174,6 @@ public partial class Inventory
     }
 
     public List<ItemDrop.ItemData> GetAllItems() => m_inventory;
-
-    public int NrOfItems() => m_inventory.Count;
 
     public void RemoveAll() => m_inventory.Clear();
 }
@@ -238,7 +232,6 @@ public partial class CharacterDrop : MonoBehaviour
         public float m_chance = 1f;
         public bool m_onePerPlayer;
         public bool m_levelMultiplier = true;
-        public bool m_dontScale;
     }
 }
 

@@ -36,16 +36,6 @@ public partial class ObjectDB : MonoBehaviour
             if (item != null && item.name == name) return item;
         return null;
     }
-
-    public GameObject GetItemPrefab(int hash) => m_itemByHash.TryGetValue(hash, out GameObject prefab) ? prefab : null;
-
-    public Recipe GetRecipe(ItemDrop.ItemData item)
-    {
-        foreach (Recipe recipe in m_recipes)
-            if (recipe != null && recipe.m_item != null && recipe.m_item.m_itemData.m_shared.m_name == item.m_shared.m_name)
-                return recipe;
-        return null;
-    }
 }
 
 public partial class Recipe : ScriptableObject
@@ -55,7 +45,6 @@ public partial class Recipe : ScriptableObject
     public bool m_enabled = true;
     public float m_qualityResultAmountMultiplier = 1f;
     public CraftingStation m_craftingStation;
-    public CraftingStation m_repairStation;
     public int m_minStationLevel = 1;
     public bool m_requireOnlyOneIngredient;
     public Piece.Requirement[] m_resources = new Piece.Requirement[0];

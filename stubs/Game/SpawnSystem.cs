@@ -31,14 +31,10 @@ public partial class SpawnSystem : MonoBehaviour
         public int m_maxSpawned = 1;
         public float m_spawnInterval = 4f;
         public float m_spawnChance = 100f;
-        public float m_spawnDistance = 10f;
-        public float m_spawnRadiusMin;
-        public float m_spawnRadiusMax;
         public string m_requiredGlobalKey = "";
         public List<string> m_requiredEnvironments = new();
         public int m_groupSizeMin = 1;
         public int m_groupSizeMax = 1;
-        public float m_groupRadius = 3f;
         public bool m_spawnAtNight = true;
         public bool m_spawnAtDay = true;
         public float m_minAltitude = -1000f;
@@ -51,8 +47,6 @@ public partial class SpawnSystem : MonoBehaviour
         public float m_groundOffset = 0.5f;
         public int m_maxLevel = 1;
         public int m_minLevel = 1;
-        public bool m_canSpawnCloseToPlayer;
-        public bool m_insidePlayerBase;
     }
 }
 

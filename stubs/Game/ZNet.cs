@@ -31,12 +31,6 @@ public partial class ZNet : MonoBehaviour
 
     public bool IsServer() => m_isServer;
 
-    public bool IsDedicated() => false;
-
-    public List<ZNetPeer> GetPeers() => m_peers;
-
-    public long GetUID() => m_uid;
-
     // The host calls it when a client joins.
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void RPC_PeerInfo(ZNetPeer peer)
@@ -100,41 +94,17 @@ public partial class ZPackage
         m_stream.Position = 0;
     }
 
-    public ZPackage(string base64String) : this(Convert.FromBase64String(base64String ?? ""))
-    {
-    }
-
     public void Write(string data) => m_writer.Write(data ?? "");
     public void Write(int data) => m_writer.Write(data);
-    public void Write(long data) => m_writer.Write(data);
-    public void Write(float data) => m_writer.Write(data);
-    public void Write(bool data) => m_writer.Write(data);
-
-    public void Write(byte[] array)
-    {
-        m_writer.Write(array.Length);
-        m_writer.Write(array);
-    }
-
-    public void Write(ZPackage pkg) => Write(pkg.GetArray());
 
     public string ReadString() => m_reader.ReadString();
     public int ReadInt() => m_reader.ReadInt32();
-    public long ReadLong() => m_reader.ReadInt64();
-    public float ReadSingle() => m_reader.ReadSingle();
-    public bool ReadBool() => m_reader.ReadBoolean();
-    public byte[] ReadByteArray() => m_reader.ReadBytes(m_reader.ReadInt32());
-    public ZPackage ReadPackage() => new(ReadByteArray());
 
     public byte[] GetArray()
     {
         m_writer.Flush();
         return m_stream.ToArray();
     }
-
-    public string GetBase64() => Convert.ToBase64String(GetArray());
-
-    public void SetPos(int pos) => m_stream.Position = pos;
 
     public int Size() => (int)m_stream.Length;
 }

@@ -42,17 +42,11 @@ public partial class ZNetScene : MonoBehaviour
 public partial class ZNetView : MonoBehaviour
 {
     public static ZDO m_initZDO;
-    public static bool m_forceDisableInit;
 
     private ZDO m_zdo;
 
     private void Awake()
     {
-        if (m_forceDisableInit)
-        {
-            UnityEngine.Object.Destroy(this);
-            return;
-        }
         m_zdo = m_initZDO ?? new ZDO();
         m_initZDO = null;
     }
@@ -106,7 +100,6 @@ public static partial class ZDOVars
 {
     public static readonly int s_stamina = "stamina".GetStableHashCode();
     public static readonly int s_tamed = "tamed".GetStableHashCode();
-    public static readonly int s_health = "health".GetStableHashCode();
 }
 
 public static partial class StringExtensionMethods

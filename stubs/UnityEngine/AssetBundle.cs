@@ -12,9 +12,6 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         private readonly Dictionary<string, GameObject> m_prefabs = new();
-        private readonly List<string> m_names = new();
-
-        public static AssetBundle LoadFromMemory(byte[] binary) => Parse(Encoding.UTF8.GetString(binary));
 
         public static AssetBundle LoadFromStream(Stream stream)
         {
@@ -42,7 +39,6 @@ namespace UnityEngine
                     }
                 }
                 bundle.m_prefabs[prefabName] = prefab;
-                bundle.m_names.Add(prefabName);
             }
             return bundle;
         }
@@ -73,16 +69,5 @@ namespace UnityEngine
 
         public T LoadAsset<T>(string name) where T : Object =>
             m_prefabs.TryGetValue(name, out GameObject prefab) ? prefab as T : null;
-
-        public string[] GetAllAssetNames() => m_names.ToArray();
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects)
-                foreach (GameObject prefab in m_prefabs.Values) Destroy(prefab);
-            m_prefabs.Clear();
-            m_names.Clear();
-            Destroy(this);
-        }
     }
 }

@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public Transform transform => m_transform;
 
-        public bool activeSelf => m_activeSelf;
-
         public bool activeInHierarchy =>
             m_activeSelf && !m_isPrefab && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
 

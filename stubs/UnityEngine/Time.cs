@@ -4,7 +4,5 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; set; }
-
-        public static float deltaTime { get; set; }
     }
 }

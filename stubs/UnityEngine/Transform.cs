@@ -34,10 +34,6 @@ namespace UnityEngine
             set => localRotation = value;
         }
 
-        public int childCount => m_children.Count;
-
-        public Transform GetChild(int index) => m_children[index];
-
         public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform parent, bool worldPositionStays)
@@ -55,21 +51,6 @@ namespace UnityEngine
         {
             m_parent?.m_children.Remove(this);
             m_parent = null;
-        }
-
-        // A child by name, or a path of names separated by '/'.
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform child in current.m_children)
-                    if (child.gameObject.name == part) { next = child; break; }
-                if (next == null) return null;
-                current = next;
-            }
-            return current;
         }
     }
 }
