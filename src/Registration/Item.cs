@@ -570,7 +570,7 @@ public static class Item
   /// <summary>
   /// Maps Valheim ItemType enum to config strings
   /// </summary>
-  private static string MapValheimItemType(ItemDrop.ItemData.ItemType valheimType)
+  internal static string MapValheimItemType(ItemDrop.ItemData.ItemType valheimType)
   {
     // Several game types share one string, such as all armour slots becoming "Armor", so the
     // original type cannot be recovered from the file. Any type not listed becomes "Generic".

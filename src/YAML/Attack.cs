@@ -1,14 +1,8 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Text;
 using JetBrains.Annotations;
-using BepInEx;
 using ServerSync;
 using UnityEngine;
+using WildBears.YAML.Utils;
 using YamlDotNet.Serialization;
-using YamlDotNet.Serialization.NamingConventions;
 
 namespace WildBears.YAML;
 
@@ -95,32 +89,13 @@ public class DamageValues
 [PublicAPI]
 public static class Attack
 {
-	private static string ConfigFolderPath => Path.Combine(Paths.ConfigPath, "WelriDor", "WildBears");
-	private static readonly string ConfigFileName = "Attacks.yml";
-	private static string ConfigFilePath => Path.Combine(ConfigFolderPath, ConfigFileName);
-	private static Dictionary<string, AttackStats> _attackConfigs = new();
-	private static CustomSyncedValue<string>? _syncedYamlData;
-
-	private static readonly ISerializer _serializer = WildBears.YAML.Utils.YamlHelper.CreateSerializerBuilder()
-		.WithNamingConvention(UnderscoredNamingConvention.Instance)
-		.Build();
-
-	/// <summary>
-	/// Keys with no matching property are skipped instead of throwing.
-	/// </summary>
-	private static readonly IDeserializer _deserializer = WildBears.YAML.Utils.YamlHelper.CreateDeserializerBuilder()
-		.WithNamingConvention(UnderscoredNamingConvention.Instance)
-		.IgnoreUnmatchedProperties()
-		.Build();
-
-	public static void Initialize(ConfigSync configSync)
+	private static readonly YamlFile<AttackStats> _file = new("Attacks.yml", "AttackConfigYaml", "attack", "Attack", new[]
 	{
-		// The key must be the same on every peer. The empty default is what OnYamlDataChanged
-		// skips.
-		_syncedYamlData = new CustomSyncedValue<string>(configSync, "AttackConfigYaml", "");
-		_syncedYamlData.ValueChanged += OnYamlDataChanged;
-		LoadConfig();
-	}
+		"# Damage, hit detection and AI values of the mount attack items, keyed by prefab name",
+		"# stamina / cooldown: per-attack mount values, used when UsePerAttackValues is on (0 = global value)",
+	}, ApplyConfigs);
+
+	public static void Initialize(ConfigSync configSync) => _file.Initialize(configSync);
 
 	/// <summary>
 	/// The first registration for a prefab wins; later ones with the same name are ignored.
@@ -129,18 +104,10 @@ public static class Attack
 	{
 		if (string.IsNullOrEmpty(prefabName) || stats == null)
 			return;
-		if (!_attackConfigs.ContainsKey(prefabName))
-		{
-			_attackConfigs[prefabName] = stats;
-		}
+		_file.Configs.TryAdd(prefabName, stats);
 	}
 
-	public static AttackStats? GetConfig(string prefabName)
-	{
-		if (string.IsNullOrEmpty(prefabName))
-			return null;
-		return _attackConfigs.TryGetValue(prefabName, out var config) ? config : null;
-	}
+	public static AttackStats? GetConfig(string prefabName) => _file.GetConfig(prefabName);
 
 	/// <summary>
 	/// The per-attack stamina cost, or null when the attack has no entry.
@@ -153,66 +120,15 @@ public static class Attack
 	public static float? GetAttackCooldown(string prefabName) => GetConfig(prefabName)?.Cooldown;
 
 	/// <summary>
-	/// Merges the registered defaults with the file: a file entry replaces the whole registered
-	/// entry, registered names the file lacks are added, file-only names are kept. Then the file is
-	/// written and the entries applied. A file that does not parse is logged and left as it is.
+	/// Merges the registered defaults with the file (file entries win), writes the file and applies
+	/// the entries. A file that does not parse is logged and left as it is.
 	/// </summary>
-	public static void FinalizeAndSave()
-	{
-		if (_attackConfigs.Count == 0)
-			return;
-
-		var registeredConfigs = new Dictionary<string, AttackStats>(_attackConfigs);
-
-		if (File.Exists(ConfigFilePath))
-		{
-			try
-			{
-				_attackConfigs = _deserializer.Deserialize<Dictionary<string, AttackStats>>(File.ReadAllText(ConfigFilePath))
-					?? new Dictionary<string, AttackStats>();
-			}
-			catch (YamlDotNet.Core.YamlException yamlEx)
-			{
-				LogParseError(yamlEx);
-				return;
-			}
-			catch (Exception ex)
-			{
-				WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Error loading config: {ex.Message}");
-				return;
-			}
-		}
-
-		foreach (var kvp in registeredConfigs)
-		{
-			if (!_attackConfigs.ContainsKey(kvp.Key))
-			{
-				_attackConfigs[kvp.Key] = kvp.Value;
-			}
-		}
-
-		SaveConfig();
-		ApplyConfigs();
-	}
+	public static void FinalizeAndSave() => _file.FinalizeAndSave();
 
 	/// <summary>
-	/// Only the server, or a game with no network instance, reloads from disk; clients get the
-	/// server's file through the sync instead. Loading publishes the file's text to the clients.
+	/// Reloads the file and applies it, on the server or a game with no network instance only.
 	/// </summary>
-	public static void ReloadAndApply()
-	{
-		if (ZNet.instance != null && !ZNet.instance.IsServer())
-			return;
-
-		if (!LoadConfig())
-			return;
-		ApplyConfigs();
-
-		if (Utils.Reload.PlayerHasSpawned && !Utils.Reload.IsInitialLoad)
-		{
-			WildBearsPlugin.WildBearsLogger.LogInfo($"[{ConfigFileName}] ✔ Config reloaded successfully");
-		}
-	}
+	public static void ReloadAndApply() => _file.ReloadAndApply();
 
 	/// <summary>
 	/// Applies every entry to its attack item. The prefab is looked up in ObjectDB, then in
@@ -221,7 +137,7 @@ public static class Attack
 	/// </summary>
 	private static void ApplyConfigs()
 	{
-		foreach (var kvp in _attackConfigs)
+		foreach (var kvp in _file.Configs)
 		{
 			if (kvp.Value == null)
 				continue;
@@ -283,14 +199,9 @@ public static class Attack
 		if (config.BackstabBonus.HasValue)
 			shared.m_backstabBonus = config.BackstabBonus.Value;
 
+		// An empty name clears the effect. A name ObjectDB does not know is skipped.
 		if (config.AttackStatusEffect != null)
-		{
-			// An empty name clears the effect. A name ObjectDB does not know is skipped.
-			if (config.AttackStatusEffect.Length == 0)
-				shared.m_attackStatusEffect = null;
-			else if (FindStatusEffect(config.AttackStatusEffect) is { } statusEffect)
-				shared.m_attackStatusEffect = statusEffect;
-		}
+			shared.m_attackStatusEffect = Item.StatusEffectOrCurrent(config.AttackStatusEffect, shared.m_attackStatusEffect);
 		if (config.AttackStatusEffectChance.HasValue)
 			shared.m_attackStatusEffectChance = config.AttackStatusEffectChance.Value;
 
@@ -327,137 +238,6 @@ public static class Attack
 				attack.m_attackRayWidth = config.AttackRayWidth.Value;
 			if (config.SpeedFactor.HasValue)
 				attack.m_speedFactor = config.SpeedFactor.Value;
-		}
-	}
-
-	private static StatusEffect? FindStatusEffect(string name)
-	{
-		if (ObjectDB.instance == null || ObjectDB.instance.m_StatusEffects == null)
-			return null;
-		return ObjectDB.instance.m_StatusEffects.FirstOrDefault(statusEffect => statusEffect != null && statusEffect.name == name);
-	}
-
-	/// <summary>
-	/// Reads the file into the dictionary and, on the host, publishes its text. A missing file is
-	/// written from the dictionary. Returns false when the file could not be read or parsed; the
-	/// configs in memory are then kept.
-	/// </summary>
-	private static bool LoadConfig()
-	{
-		try
-		{
-			Directory.CreateDirectory(ConfigFolderPath);
-
-			if (!File.Exists(ConfigFilePath))
-			{
-				SaveConfig();
-				return true;
-			}
-
-			string yaml = File.ReadAllText(ConfigFilePath);
-			// An empty file leaves the configs already in memory unchanged.
-			if (yaml.Length == 0)
-				return true;
-
-			Dictionary<string, AttackStats> loadedConfigs;
-			try
-			{
-				loadedConfigs = _deserializer.Deserialize<Dictionary<string, AttackStats>>(yaml) ?? new Dictionary<string, AttackStats>();
-			}
-			catch (YamlDotNet.Core.YamlException yamlEx)
-			{
-				LogParseError(yamlEx);
-				return false;
-			}
-
-			_attackConfigs = loadedConfigs;
-			PublishYaml(yaml);
-			return true;
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error loading attack config: {ex}");
-			return false;
-		}
-	}
-
-	/// <summary>
-	/// Errors are logged and swallowed, so a failed write leaves the old file in place.
-	/// </summary>
-	private static void SaveConfig()
-	{
-		try
-		{
-			Directory.CreateDirectory(ConfigFolderPath);
-			string yaml = GenerateYaml();
-			File.WriteAllText(ConfigFilePath, yaml);
-			PublishYaml(yaml);
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error saving attack config: {ex.Message}");
-		}
-	}
-
-	private static string GenerateYaml()
-	{
-		var sb = new StringBuilder();
-		sb.AppendLine("# ========================================");
-		sb.AppendLine("# WildBears - Attack Configuration");
-		sb.AppendLine("# ========================================");
-		sb.AppendLine("# Damage, hit detection and AI values of the mount attack items, keyed by prefab name");
-		sb.AppendLine("# stamina / cooldown: per-attack mount values, used when UsePerAttackValues is on (0 = global value)");
-		sb.AppendLine("# Singleplayer: Changes take effect immediately on save");
-		sb.AppendLine("# Multiplayer: Server config syncs to all clients immediately on save");
-		sb.AppendLine();
-		sb.Append(_serializer.Serialize(_attackConfigs));
-		return sb.ToString();
-	}
-
-	/// <summary>
-	/// Only the source of truth (the server, or a game with no network) sends its text. Setting
-	/// the same text again sends nothing.
-	/// </summary>
-	private static void PublishYaml(string yaml)
-	{
-		if (_syncedYamlData == null || (ZNet.instance != null && !ZNet.instance.IsServer()))
-			return;
-		if (_syncedYamlData.Value != yaml)
-		{
-			_syncedYamlData.Value = yaml;
-		}
-	}
-
-	private static void LogParseError(YamlDotNet.Core.YamlException yamlEx)
-	{
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] YAML PARSE ERROR!");
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] File: {ConfigFilePath}");
-		if (yamlEx.Start.Line > 0)
-			WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Location: Line {yamlEx.Start.Line}, Column {yamlEx.Start.Column}");
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Error: {yamlEx.Message}");
-	}
-
-	/// <summary>
-	/// Runs on a client when the server's text arrives: the entries replace the local ones, the
-	/// local file is rewritten with the received text, and the entries are applied. The empty
-	/// default is ignored, and text that does not parse leaves everything as it was.
-	/// </summary>
-	private static void OnYamlDataChanged()
-	{
-		if (_syncedYamlData == null || string.IsNullOrEmpty(_syncedYamlData.Value))
-			return;
-
-		try
-		{
-			string yaml = _syncedYamlData.Value;
-			_attackConfigs = _deserializer.Deserialize<Dictionary<string, AttackStats>>(yaml) ?? new Dictionary<string, AttackStats>();
-			Directory.CreateDirectory(ConfigFolderPath);
-			File.WriteAllText(ConfigFilePath, yaml);
-			ApplyConfigs();
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error applying synced attack config: {ex}");
 		}
 	}
 }

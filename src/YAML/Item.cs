@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text;
 using JetBrains.Annotations;
-using BepInEx;
 using ServerSync;
 using UnityEngine;
+using WildBears.YAML.Utils;
 using YamlDotNet.Serialization;
-using YamlDotNet.Serialization.NamingConventions;
 
 namespace WildBears.YAML;
 
@@ -179,36 +176,23 @@ public class ItemConfig
 [PublicAPI]
 public class Item
 {
-	private string ConfigFolderPath => Path.Combine(Paths.ConfigPath, "WelriDor", "WildBears");
-	private const string ConfigFileName = "Items.yml";
-	private string ConfigFilePath => Path.Combine(ConfigFolderPath, ConfigFileName);
-	private Dictionary<string, ItemConfig> _itemConfigs = new();
+	private readonly YamlFile<ItemConfig> _file;
 	/// <summary>
 	/// The registered items by prefab name, so that an entry can reach its recipe and drops.
 	/// </summary>
 	private readonly Dictionary<string, ItemManager.Item> _items = new();
-	private CustomSyncedValue<string>? _syncedYamlData;
 
-	private static readonly ISerializer _serializer = WildBears.YAML.Utils.YamlHelper.CreateSerializerBuilder()
-		.WithNamingConvention(UnderscoredNamingConvention.Instance)
-		.Build();
-
-	/// <summary>
-	/// Keys with no matching property are skipped instead of throwing.
-	/// </summary>
-	private static readonly IDeserializer _deserializer = WildBears.YAML.Utils.YamlHelper.CreateDeserializerBuilder()
-		.WithNamingConvention(UnderscoredNamingConvention.Instance)
-		.IgnoreUnmatchedProperties()
-		.Build();
-
-	public void Initialize(ConfigSync configSync)
+	public Item()
 	{
-		// The key must be the same on every peer. The empty default is what OnYamlDataChanged
-		// skips.
-		_syncedYamlData = new CustomSyncedValue<string>(configSync, "ItemConfigYaml", "");
-		_syncedYamlData.ValueChanged += OnYamlDataChanged;
-		LoadConfig();
+		_file = new YamlFile<ItemConfig>("Items.yml", "ItemConfigYaml", "item", "Item", new[]
+		{
+			"# Name, stats, recipe and drops of each item, keyed by prefab name",
+			"# crafting_station: Disabled, Inventory, Workbench, Cauldron, Forge, ArtisanTable, StoneCutter, MageTable, BlackForge, FoodPreparationTable, MeadKetill or a station prefab name",
+			"# drops: creature prefab name -> drop chance (0-1)",
+		}, ApplyConfigs);
 	}
+
+	public void Initialize(ConfigSync configSync) => _file.Initialize(configSync);
 
 	/// <summary>
 	/// The first registration for a prefab wins; later ones with the same name are ignored.
@@ -218,84 +202,22 @@ public class Item
 		if (item?.Prefab == null || config == null)
 			return;
 		string prefabName = item.Prefab.name;
-		if (!_items.ContainsKey(prefabName))
-		{
-			_items[prefabName] = item;
-		}
-		if (!_itemConfigs.ContainsKey(prefabName))
-		{
-			_itemConfigs[prefabName] = config;
-		}
+		_items.TryAdd(prefabName, item);
+		_file.Configs.TryAdd(prefabName, config);
 	}
 
-	public ItemConfig? GetConfig(string prefabName)
-	{
-		if (string.IsNullOrEmpty(prefabName))
-			return null;
-		return _itemConfigs.TryGetValue(prefabName, out var config) ? config : null;
-	}
+	public ItemConfig? GetConfig(string prefabName) => _file.GetConfig(prefabName);
 
 	/// <summary>
-	/// Merges the registered defaults with the file: a file entry replaces the whole registered
-	/// entry, registered names the file lacks are added, file-only names are kept. Then the file is
-	/// written and the entries applied. A file that does not parse is logged and left as it is.
+	/// Merges the registered defaults with the file (file entries win), writes the file and applies
+	/// the entries. A file that does not parse is logged and left as it is.
 	/// </summary>
-	public void FinalizeAndSave()
-	{
-		if (_itemConfigs.Count == 0)
-			return;
-
-		var registeredConfigs = new Dictionary<string, ItemConfig>(_itemConfigs);
-
-		if (File.Exists(ConfigFilePath))
-		{
-			try
-			{
-				_itemConfigs = _deserializer.Deserialize<Dictionary<string, ItemConfig>>(File.ReadAllText(ConfigFilePath))
-					?? new Dictionary<string, ItemConfig>();
-			}
-			catch (YamlDotNet.Core.YamlException yamlEx)
-			{
-				LogParseError(yamlEx);
-				return;
-			}
-			catch (Exception ex)
-			{
-				WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Error loading config: {ex.Message}");
-				return;
-			}
-		}
-
-		foreach (var kvp in registeredConfigs)
-		{
-			if (!_itemConfigs.ContainsKey(kvp.Key))
-			{
-				_itemConfigs[kvp.Key] = kvp.Value;
-			}
-		}
-
-		SaveConfig();
-		ApplyConfigs();
-	}
+	public void FinalizeAndSave() => _file.FinalizeAndSave();
 
 	/// <summary>
-	/// Only the server, or a game with no network instance, reloads from disk; clients get the
-	/// server's file through the sync instead. Loading publishes the file's text to the clients.
+	/// Reloads the file and applies it, on the server or a game with no network instance only.
 	/// </summary>
-	public void ReloadAndApply()
-	{
-		if (ZNet.instance != null && !ZNet.instance.IsServer())
-			return;
-
-		if (!LoadConfig())
-			return;
-		ApplyConfigs();
-
-		if (Utils.Reload.PlayerHasSpawned && !Utils.Reload.IsInitialLoad)
-		{
-			WildBearsPlugin.WildBearsLogger.LogInfo($"[{ConfigFileName}] ✔ Config reloaded successfully");
-		}
-	}
+	public void ReloadAndApply() => _file.ReloadAndApply();
 
 	/// <summary>
 	/// Applies every entry whose item was registered. Entries for unknown names stay in the file
@@ -303,7 +225,7 @@ public class Item
 	/// </summary>
 	private void ApplyConfigs()
 	{
-		foreach (var kvp in _itemConfigs)
+		foreach (var kvp in _file.Configs)
 		{
 			if (kvp.Value != null && _items.TryGetValue(kvp.Key, out var item))
 			{
@@ -351,7 +273,7 @@ public class Item
 	private static void ApplyStats(ItemDrop.ItemData.SharedData shared, ItemConfig config)
 	{
 		// Basic
-		if (!string.IsNullOrEmpty(config.ItemType) && ItemTypeGroup(shared.m_itemType) != config.ItemType)
+		if (!string.IsNullOrEmpty(config.ItemType) && Registration.Item.MapValheimItemType(shared.m_itemType) != config.ItemType)
 		{
 			// The file names a group (Weapon, Armor, ...) or a game item type. A group that already
 			// holds the item's type leaves it as it is; another group sets that group's usual type.
@@ -641,39 +563,6 @@ public class Item
 	};
 
 	/// <summary>
-	/// The group the registration writes for a game item type.
-	/// </summary>
-	private static string ItemTypeGroup(ItemDrop.ItemData.ItemType itemType)
-	{
-		return itemType switch
-		{
-			ItemDrop.ItemData.ItemType.Consumable => "Consumable",
-			ItemDrop.ItemData.ItemType.Bow => "Bow",
-			ItemDrop.ItemData.ItemType.OneHandedWeapon => "Weapon",
-			ItemDrop.ItemData.ItemType.TwoHandedWeapon => "Weapon",
-			ItemDrop.ItemData.ItemType.TwoHandedWeaponLeft => "Weapon",
-			ItemDrop.ItemData.ItemType.Torch => "Weapon",
-			ItemDrop.ItemData.ItemType.Shield => "Shield",
-			ItemDrop.ItemData.ItemType.Helmet => "Armor",
-			ItemDrop.ItemData.ItemType.Chest => "Armor",
-			ItemDrop.ItemData.ItemType.Legs => "Armor",
-			ItemDrop.ItemData.ItemType.Hands => "Armor",
-			ItemDrop.ItemData.ItemType.Shoulder => "Armor",
-			ItemDrop.ItemData.ItemType.Tool => "Tool",
-			ItemDrop.ItemData.ItemType.Utility => "Utility",
-			ItemDrop.ItemData.ItemType.Attach_Atgeir => "Utility",
-			ItemDrop.ItemData.ItemType.Material => "Material",
-			ItemDrop.ItemData.ItemType.Trophy => "Material",
-			ItemDrop.ItemData.ItemType.Ammo => "Ammo",
-			ItemDrop.ItemData.ItemType.AmmoNonEquipable => "Ammo",
-			ItemDrop.ItemData.ItemType.Misc => "Misc",
-			ItemDrop.ItemData.ItemType.Customization => "Misc",
-			ItemDrop.ItemData.ItemType.Fish => "Misc",
-			_ => "Generic"
-		};
-	}
-
-	/// <summary>
 	/// Replaces the item's modifier for one damage type. A value that does not parse is skipped.
 	/// </summary>
 	private static void SetDamageModifier(ItemDrop.ItemData.SharedData shared, HitData.DamageType damageType, string? value)
@@ -685,7 +574,11 @@ public class Item
 		shared.m_damageModifiers.Add(new HitData.DamageModPair { m_type = damageType, m_modifier = modifier });
 	}
 
-	private static StatusEffect? StatusEffectOrCurrent(string name, StatusEffect? current)
+	/// <summary>
+	/// The status effect a name in the file stands for: none for an empty name, the current one
+	/// for a name ObjectDB does not know. Attack uses it too.
+	/// </summary>
+	internal static StatusEffect? StatusEffectOrCurrent(string name, StatusEffect? current)
 	{
 		if (name.Length == 0)
 			return null;
@@ -700,130 +593,5 @@ public class Item
 		if (prefab == null && ObjectDB.instance != null)
 			prefab = ObjectDB.instance.GetItemPrefab(prefabName);
 		return prefab;
-	}
-
-	/// <summary>
-	/// Reads the file into the dictionary and, on the host, publishes its text. A missing file is
-	/// written from the dictionary. Returns false when the file could not be read or parsed; the
-	/// configs in memory are then kept.
-	/// </summary>
-	private bool LoadConfig()
-	{
-		try
-		{
-			Directory.CreateDirectory(ConfigFolderPath);
-
-			if (!File.Exists(ConfigFilePath))
-			{
-				SaveConfig();
-				return true;
-			}
-
-			string yaml = File.ReadAllText(ConfigFilePath);
-			// An empty file leaves the configs already in memory unchanged.
-			if (yaml.Length == 0)
-				return true;
-
-			Dictionary<string, ItemConfig> loadedConfigs;
-			try
-			{
-				loadedConfigs = _deserializer.Deserialize<Dictionary<string, ItemConfig>>(yaml) ?? new Dictionary<string, ItemConfig>();
-			}
-			catch (YamlDotNet.Core.YamlException yamlEx)
-			{
-				LogParseError(yamlEx);
-				return false;
-			}
-
-			_itemConfigs = loadedConfigs;
-			PublishYaml(yaml);
-			return true;
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error loading item config: {ex}");
-			return false;
-		}
-	}
-
-	/// <summary>
-	/// Errors are logged and swallowed, so a failed write leaves the old file in place.
-	/// </summary>
-	private void SaveConfig()
-	{
-		try
-		{
-			Directory.CreateDirectory(ConfigFolderPath);
-			string yaml = GenerateYaml();
-			File.WriteAllText(ConfigFilePath, yaml);
-			PublishYaml(yaml);
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error saving item config: {ex.Message}");
-		}
-	}
-
-	private string GenerateYaml()
-	{
-		var sb = new StringBuilder();
-		sb.AppendLine("# ========================================");
-		sb.AppendLine("# WildBears - Item Configuration");
-		sb.AppendLine("# ========================================");
-		sb.AppendLine("# Name, stats, recipe and drops of each item, keyed by prefab name");
-		sb.AppendLine("# crafting_station: Disabled, Inventory, Workbench, Cauldron, Forge, ArtisanTable, StoneCutter, MageTable, BlackForge, FoodPreparationTable, MeadKetill or a station prefab name");
-		sb.AppendLine("# drops: creature prefab name -> drop chance (0-1)");
-		sb.AppendLine("# Singleplayer: Changes take effect immediately on save");
-		sb.AppendLine("# Multiplayer: Server config syncs to all clients immediately on save");
-		sb.AppendLine();
-		sb.Append(_serializer.Serialize(_itemConfigs));
-		return sb.ToString();
-	}
-
-	/// <summary>
-	/// Only the source of truth (the server, or a game with no network) sends its text. Setting
-	/// the same text again sends nothing.
-	/// </summary>
-	private void PublishYaml(string yaml)
-	{
-		if (_syncedYamlData == null || (ZNet.instance != null && !ZNet.instance.IsServer()))
-			return;
-		if (_syncedYamlData.Value != yaml)
-		{
-			_syncedYamlData.Value = yaml;
-		}
-	}
-
-	private void LogParseError(YamlDotNet.Core.YamlException yamlEx)
-	{
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] YAML PARSE ERROR!");
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] File: {ConfigFilePath}");
-		if (yamlEx.Start.Line > 0)
-			WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Location: Line {yamlEx.Start.Line}, Column {yamlEx.Start.Column}");
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Error: {yamlEx.Message}");
-	}
-
-	/// <summary>
-	/// Runs on a client when the server's text arrives: the entries replace the local ones, the
-	/// local file is rewritten with the received text, and the entries are applied. The empty
-	/// default is ignored, and text that does not parse leaves everything as it was.
-	/// </summary>
-	private void OnYamlDataChanged()
-	{
-		if (_syncedYamlData == null || string.IsNullOrEmpty(_syncedYamlData.Value))
-			return;
-
-		try
-		{
-			string yaml = _syncedYamlData.Value;
-			_itemConfigs = _deserializer.Deserialize<Dictionary<string, ItemConfig>>(yaml) ?? new Dictionary<string, ItemConfig>();
-			Directory.CreateDirectory(ConfigFolderPath);
-			File.WriteAllText(ConfigFilePath, yaml);
-			ApplyConfigs();
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error applying synced item config: {ex}");
-		}
 	}
 }

@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text;
 using JetBrains.Annotations;
-using BepInEx;
 using ServerSync;
-using UnityEngine;
-using YamlDotNet.Serialization;
-using YamlDotNet.Serialization.NamingConventions;
+using WildBears.YAML.Utils;
 
 namespace WildBears.YAML;
 
@@ -20,36 +15,19 @@ namespace WildBears.YAML;
 [PublicAPI]
 public static class Piece
 {
-	private static string ConfigFolderPath => Path.Combine(Paths.ConfigPath, "WelriDor", "WildBears");
-	private static readonly string ConfigFileName = "Pieces.yml";
-	private static string ConfigFilePath => Path.Combine(ConfigFolderPath, ConfigFileName);
-	private static Dictionary<string, PieceConfig> _pieceConfigs = new();
+	private static readonly YamlFile<PieceConfig> _file = new("Pieces.yml", "PieceConfigYaml", "piece", "Piece", new[]
+	{
+		"# Build cost, category, tools, crafting station and stats of each build piece, keyed by prefab name",
+		"# category: Misc, Crafting, BuildingWorkbench, BuildingStonecutter, Furniture, Feasts, Food, Meads or Custom (+ custom_category)",
+		"# crafting_station / extends_station: Workbench, Forge, Cauldron, ArtisanTable, StoneCutter, MageTable, BlackForge or Custom (+ custom_...)",
+		"# tools: comma-separated tool prefab names (Hammer by default)",
+	}, ApplyConfigs);
 	/// <summary>
 	/// The registered pieces by prefab name, so that an entry can reach its piece's settings.
 	/// </summary>
 	private static readonly Dictionary<string, PieceManager.BuildPiece> _pieces = new();
-	private static CustomSyncedValue<string>? _syncedYamlData;
 
-	private static readonly ISerializer _serializer = WildBears.YAML.Utils.YamlHelper.CreateSerializerBuilder()
-		.WithNamingConvention(UnderscoredNamingConvention.Instance)
-		.Build();
-
-	/// <summary>
-	/// Keys with no matching property are skipped instead of throwing.
-	/// </summary>
-	private static readonly IDeserializer _deserializer = WildBears.YAML.Utils.YamlHelper.CreateDeserializerBuilder()
-		.WithNamingConvention(UnderscoredNamingConvention.Instance)
-		.IgnoreUnmatchedProperties()
-		.Build();
-
-	public static void Initialize(ConfigSync configSync)
-	{
-		// The key must be the same on every peer. The empty default is what OnYamlDataChanged
-		// skips.
-		_syncedYamlData = new CustomSyncedValue<string>(configSync, "PieceConfigYaml", "");
-		_syncedYamlData.ValueChanged += OnYamlDataChanged;
-		LoadConfig();
-	}
+	public static void Initialize(ConfigSync configSync) => _file.Initialize(configSync);
 
 	/// <summary>
 	/// The first registration for a prefab wins; later ones with the same name are ignored.
@@ -59,84 +37,22 @@ public static class Piece
 		if (piece?.Prefab == null || config == null)
 			return;
 		string prefabName = piece.Prefab.name;
-		if (!_pieces.ContainsKey(prefabName))
-		{
-			_pieces[prefabName] = piece;
-		}
-		if (!_pieceConfigs.ContainsKey(prefabName))
-		{
-			_pieceConfigs[prefabName] = config;
-		}
+		_pieces.TryAdd(prefabName, piece);
+		_file.Configs.TryAdd(prefabName, config);
 	}
 
-	public static PieceConfig? GetConfig(string prefabName)
-	{
-		if (string.IsNullOrEmpty(prefabName))
-			return null;
-		return _pieceConfigs.TryGetValue(prefabName, out var config) ? config : null;
-	}
+	public static PieceConfig? GetConfig(string prefabName) => _file.GetConfig(prefabName);
 
 	/// <summary>
-	/// Merges the registered defaults with the file: a file entry replaces the whole registered
-	/// entry, registered names the file lacks are added, file-only names are kept. Then the file is
-	/// written and the entries applied. A file that does not parse is logged and left as it is.
+	/// Merges the registered defaults with the file (file entries win), writes the file and applies
+	/// the entries. A file that does not parse is logged and left as it is.
 	/// </summary>
-	public static void FinalizeAndSave()
-	{
-		if (_pieceConfigs.Count == 0)
-			return;
-
-		var registeredConfigs = new Dictionary<string, PieceConfig>(_pieceConfigs);
-
-		if (File.Exists(ConfigFilePath))
-		{
-			try
-			{
-				_pieceConfigs = _deserializer.Deserialize<Dictionary<string, PieceConfig>>(File.ReadAllText(ConfigFilePath))
-					?? new Dictionary<string, PieceConfig>();
-			}
-			catch (YamlDotNet.Core.YamlException yamlEx)
-			{
-				LogParseError(yamlEx);
-				return;
-			}
-			catch (Exception ex)
-			{
-				WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Error loading config: {ex.Message}");
-				return;
-			}
-		}
-
-		foreach (var kvp in registeredConfigs)
-		{
-			if (!_pieceConfigs.ContainsKey(kvp.Key))
-			{
-				_pieceConfigs[kvp.Key] = kvp.Value;
-			}
-		}
-
-		SaveConfig();
-		ApplyConfigs();
-	}
+	public static void FinalizeAndSave() => _file.FinalizeAndSave();
 
 	/// <summary>
-	/// Only the server, or a game with no network instance, reloads from disk; clients get the
-	/// server's file through the sync instead. Loading publishes the file's text to the clients.
+	/// Reloads the file and applies it, on the server or a game with no network instance only.
 	/// </summary>
-	public static void ReloadAndApply()
-	{
-		if (ZNet.instance != null && !ZNet.instance.IsServer())
-			return;
-
-		if (!LoadConfig())
-			return;
-		ApplyConfigs();
-
-		if (Utils.Reload.PlayerHasSpawned && !Utils.Reload.IsInitialLoad)
-		{
-			WildBearsPlugin.WildBearsLogger.LogInfo($"[{ConfigFileName}] ✔ Config reloaded successfully");
-		}
-	}
+	public static void ReloadAndApply() => _file.ReloadAndApply();
 
 	/// <summary>
 	/// Applies every entry whose piece was registered. Entries for unknown names stay in the file
@@ -144,7 +60,7 @@ public static class Piece
 	/// </summary>
 	private static void ApplyConfigs()
 	{
-		foreach (var kvp in _pieceConfigs)
+		foreach (var kvp in _file.Configs)
 		{
 			if (kvp.Value != null && _pieces.TryGetValue(kvp.Key, out var piece))
 			{
@@ -329,131 +245,5 @@ public static class Piece
 			"MeadKetill" => "piece_MeadCauldron",
 			_ => null
 		};
-	}
-
-	/// <summary>
-	/// Reads the file into the dictionary and, on the host, publishes its text. A missing file is
-	/// written from the dictionary. Returns false when the file could not be read or parsed; the
-	/// configs in memory are then kept.
-	/// </summary>
-	private static bool LoadConfig()
-	{
-		try
-		{
-			Directory.CreateDirectory(ConfigFolderPath);
-
-			if (!File.Exists(ConfigFilePath))
-			{
-				SaveConfig();
-				return true;
-			}
-
-			string yaml = File.ReadAllText(ConfigFilePath);
-			// An empty file leaves the configs already in memory unchanged.
-			if (yaml.Length == 0)
-				return true;
-
-			Dictionary<string, PieceConfig> loadedConfigs;
-			try
-			{
-				loadedConfigs = _deserializer.Deserialize<Dictionary<string, PieceConfig>>(yaml) ?? new Dictionary<string, PieceConfig>();
-			}
-			catch (YamlDotNet.Core.YamlException yamlEx)
-			{
-				LogParseError(yamlEx);
-				return false;
-			}
-
-			_pieceConfigs = loadedConfigs;
-			PublishYaml(yaml);
-			return true;
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error loading piece config: {ex}");
-			return false;
-		}
-	}
-
-	/// <summary>
-	/// Errors are logged and swallowed, so a failed write leaves the old file in place.
-	/// </summary>
-	private static void SaveConfig()
-	{
-		try
-		{
-			Directory.CreateDirectory(ConfigFolderPath);
-			string yaml = GenerateYaml();
-			File.WriteAllText(ConfigFilePath, yaml);
-			PublishYaml(yaml);
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error saving piece config: {ex.Message}");
-		}
-	}
-
-	private static string GenerateYaml()
-	{
-		var sb = new StringBuilder();
-		sb.AppendLine("# ========================================");
-		sb.AppendLine("# WildBears - Piece Configuration");
-		sb.AppendLine("# ========================================");
-		sb.AppendLine("# Build cost, category, tools, crafting station and stats of each build piece, keyed by prefab name");
-		sb.AppendLine("# category: Misc, Crafting, BuildingWorkbench, BuildingStonecutter, Furniture, Feasts, Food, Meads or Custom (+ custom_category)");
-		sb.AppendLine("# crafting_station / extends_station: Workbench, Forge, Cauldron, ArtisanTable, StoneCutter, MageTable, BlackForge or Custom (+ custom_...)");
-		sb.AppendLine("# tools: comma-separated tool prefab names (Hammer by default)");
-		sb.AppendLine("# Singleplayer: Changes take effect immediately on save");
-		sb.AppendLine("# Multiplayer: Server config syncs to all clients immediately on save");
-		sb.AppendLine();
-		sb.Append(_serializer.Serialize(_pieceConfigs));
-		return sb.ToString();
-	}
-
-	/// <summary>
-	/// Only the source of truth (the server, or a game with no network) sends its text. Setting
-	/// the same text again sends nothing.
-	/// </summary>
-	private static void PublishYaml(string yaml)
-	{
-		if (_syncedYamlData == null || (ZNet.instance != null && !ZNet.instance.IsServer()))
-			return;
-		if (_syncedYamlData.Value != yaml)
-		{
-			_syncedYamlData.Value = yaml;
-		}
-	}
-
-	private static void LogParseError(YamlDotNet.Core.YamlException yamlEx)
-	{
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] YAML PARSE ERROR!");
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] File: {ConfigFilePath}");
-		if (yamlEx.Start.Line > 0)
-			WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Location: Line {yamlEx.Start.Line}, Column {yamlEx.Start.Column}");
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Error: {yamlEx.Message}");
-	}
-
-	/// <summary>
-	/// Runs on a client when the server's text arrives: the entries replace the local ones, the
-	/// local file is rewritten with the received text, and the entries are applied. The empty
-	/// default is ignored, and text that does not parse leaves everything as it was.
-	/// </summary>
-	private static void OnYamlDataChanged()
-	{
-		if (_syncedYamlData == null || string.IsNullOrEmpty(_syncedYamlData.Value))
-			return;
-
-		try
-		{
-			string yaml = _syncedYamlData.Value;
-			_pieceConfigs = _deserializer.Deserialize<Dictionary<string, PieceConfig>>(yaml) ?? new Dictionary<string, PieceConfig>();
-			Directory.CreateDirectory(ConfigFolderPath);
-			File.WriteAllText(ConfigFilePath, yaml);
-			ApplyConfigs();
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error applying synced piece config: {ex}");
-		}
 	}
 }

@@ -1,12 +1,6 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Text;
 using JetBrains.Annotations;
-using BepInEx;
 using ServerSync;
-using YamlDotNet.Serialization;
-using YamlDotNet.Serialization.NamingConventions;
+using WildBears.YAML.Utils;
 
 namespace WildBears.YAML;
 
@@ -31,32 +25,13 @@ public class SaddleConfig
 [PublicAPI]
 public static class Saddle
 {
-	private static string ConfigFolderPath => Path.Combine(Paths.ConfigPath, "WelriDor", "WildBears");
-	private static readonly string ConfigFileName = "Saddles.yml";
-	private static string ConfigFilePath => Path.Combine(ConfigFolderPath, ConfigFileName);
-	private static Dictionary<string, SaddleConfig> _saddleConfigs = new();
-	private static CustomSyncedValue<string>? _syncedYamlData;
-
-	private static readonly ISerializer _serializer = WildBears.YAML.Utils.YamlHelper.CreateSerializerBuilder()
-		.WithNamingConvention(UnderscoredNamingConvention.Instance)
-		.Build();
-
-	/// <summary>
-	/// Keys with no matching property are skipped instead of throwing.
-	/// </summary>
-	private static readonly IDeserializer _deserializer = WildBears.YAML.Utils.YamlHelper.CreateDeserializerBuilder()
-		.WithNamingConvention(UnderscoredNamingConvention.Instance)
-		.IgnoreUnmatchedProperties()
-		.Build();
-
-	public static void Initialize(ConfigSync configSync)
+	private static readonly YamlFile<SaddleConfig> _file = new("Saddles.yml", "SaddleConfigYaml", "saddle", "Saddle", new[]
 	{
-		// The key must be the same on every peer. The empty default is what OnYamlDataChanged
-		// skips.
-		_syncedYamlData = new CustomSyncedValue<string>(configSync, "SaddleConfigYaml", "");
-		_syncedYamlData.ValueChanged += OnYamlDataChanged;
-		LoadConfig();
-	}
+		"# Riding animations of each rideable creature, keyed by prefab name",
+		"# riding_animation: the rider's attach animation | layer / combat_layer: Animator layer swapped while ridden",
+	});
+
+	public static void Initialize(ConfigSync configSync) => _file.Initialize(configSync);
 
 	/// <summary>
 	/// The first registration of a creature's riding animation wins; a later one is ignored.
@@ -90,10 +65,10 @@ public static class Saddle
 	{
 		if (string.IsNullOrEmpty(prefabName))
 			return null;
-		if (!_saddleConfigs.TryGetValue(prefabName, out var config) || config == null)
+		if (!_file.Configs.TryGetValue(prefabName, out var config) || config == null)
 		{
 			config = new SaddleConfig();
-			_saddleConfigs[prefabName] = config;
+			_file.Configs[prefabName] = config;
 		}
 		return config;
 	}
@@ -101,194 +76,17 @@ public static class Saddle
 	/// <summary>
 	/// Null for a creature with no saddle entry, which keeps the game's animations.
 	/// </summary>
-	public static SaddleConfig? GetConfig(string prefabName)
-	{
-		if (string.IsNullOrEmpty(prefabName))
-			return null;
-		return _saddleConfigs.TryGetValue(prefabName, out var config) ? config : null;
-	}
+	public static SaddleConfig? GetConfig(string prefabName) => _file.GetConfig(prefabName);
 
 	/// <summary>
-	/// Merges the registered defaults with the file: a file entry replaces the registered entry,
-	/// registered names the file lacks are added, file-only names are kept. A file that does not
-	/// parse is logged and left as it is.
+	/// Merges the registered defaults with the file (file entries win) and writes the file. A file
+	/// that does not parse is logged and left as it is.
 	/// </summary>
-	public static void FinalizeAndSave()
-	{
-		if (_saddleConfigs.Count == 0)
-			return;
-
-		var registeredConfigs = new Dictionary<string, SaddleConfig>(_saddleConfigs);
-
-		if (File.Exists(ConfigFilePath))
-		{
-			try
-			{
-				_saddleConfigs = _deserializer.Deserialize<Dictionary<string, SaddleConfig>>(File.ReadAllText(ConfigFilePath))
-					?? new Dictionary<string, SaddleConfig>();
-			}
-			catch (YamlDotNet.Core.YamlException yamlEx)
-			{
-				LogParseError(yamlEx);
-				return;
-			}
-			catch (Exception ex)
-			{
-				WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Error loading config: {ex.Message}");
-				return;
-			}
-		}
-
-		foreach (var kvp in registeredConfigs)
-		{
-			if (!_saddleConfigs.ContainsKey(kvp.Key))
-			{
-				_saddleConfigs[kvp.Key] = kvp.Value;
-			}
-		}
-
-		SaveConfig();
-	}
+	public static void FinalizeAndSave() => _file.FinalizeAndSave();
 
 	/// <summary>
-	/// Only the server, or a game with no network instance, reloads from disk; clients get the
-	/// server's file through the sync instead. Loading publishes the file's text to the clients,
-	/// and the loaded animations are what the next mount gets.
+	/// Reloads the file, on the server or a game with no network instance only; the loaded
+	/// animations are what the next mount gets.
 	/// </summary>
-	public static void ReloadAndApply()
-	{
-		if (ZNet.instance != null && !ZNet.instance.IsServer())
-			return;
-
-		if (!LoadConfig())
-			return;
-
-		if (Utils.Reload.PlayerHasSpawned && !Utils.Reload.IsInitialLoad)
-		{
-			WildBearsPlugin.WildBearsLogger.LogInfo($"[{ConfigFileName}] ✔ Config reloaded successfully");
-		}
-	}
-
-	/// <summary>
-	/// Reads the file into the dictionary and, on the host, publishes its text. A missing file is
-	/// written from the dictionary. Returns false when the file could not be read or parsed; the
-	/// configs in memory are then kept.
-	/// </summary>
-	private static bool LoadConfig()
-	{
-		try
-		{
-			Directory.CreateDirectory(ConfigFolderPath);
-
-			if (!File.Exists(ConfigFilePath))
-			{
-				SaveConfig();
-				return true;
-			}
-
-			string yaml = File.ReadAllText(ConfigFilePath);
-			// An empty file leaves the configs already in memory unchanged.
-			if (yaml.Length == 0)
-				return true;
-
-			Dictionary<string, SaddleConfig> loadedConfigs;
-			try
-			{
-				loadedConfigs = _deserializer.Deserialize<Dictionary<string, SaddleConfig>>(yaml) ?? new Dictionary<string, SaddleConfig>();
-			}
-			catch (YamlDotNet.Core.YamlException yamlEx)
-			{
-				LogParseError(yamlEx);
-				return false;
-			}
-
-			_saddleConfigs = loadedConfigs;
-			PublishYaml(yaml);
-			return true;
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error loading saddle config: {ex}");
-			return false;
-		}
-	}
-
-	/// <summary>
-	/// Errors are logged and swallowed, so a failed write leaves the old file in place.
-	/// </summary>
-	private static void SaveConfig()
-	{
-		try
-		{
-			Directory.CreateDirectory(ConfigFolderPath);
-			string yaml = GenerateYaml();
-			File.WriteAllText(ConfigFilePath, yaml);
-			PublishYaml(yaml);
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error saving saddle config: {ex.Message}");
-		}
-	}
-
-	private static string GenerateYaml()
-	{
-		var sb = new StringBuilder();
-		sb.AppendLine("# ========================================");
-		sb.AppendLine("# WildBears - Saddle Configuration");
-		sb.AppendLine("# ========================================");
-		sb.AppendLine("# Riding animations of each rideable creature, keyed by prefab name");
-		sb.AppendLine("# riding_animation: the rider's attach animation | layer / combat_layer: Animator layer swapped while ridden");
-		sb.AppendLine("# Singleplayer: Changes take effect immediately on save");
-		sb.AppendLine("# Multiplayer: Server config syncs to all clients immediately on save");
-		sb.AppendLine();
-		sb.Append(_serializer.Serialize(_saddleConfigs));
-		return sb.ToString();
-	}
-
-	/// <summary>
-	/// Only the source of truth (the server, or a game with no network) sends its text. Setting
-	/// the same text again sends nothing.
-	/// </summary>
-	private static void PublishYaml(string yaml)
-	{
-		if (_syncedYamlData == null || (ZNet.instance != null && !ZNet.instance.IsServer()))
-			return;
-		if (_syncedYamlData.Value != yaml)
-		{
-			_syncedYamlData.Value = yaml;
-		}
-	}
-
-	private static void LogParseError(YamlDotNet.Core.YamlException yamlEx)
-	{
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] YAML PARSE ERROR!");
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] File: {ConfigFilePath}");
-		if (yamlEx.Start.Line > 0)
-			WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Location: Line {yamlEx.Start.Line}, Column {yamlEx.Start.Column}");
-		WildBearsPlugin.WildBearsLogger.LogError($"[{ConfigFileName}] Error: {yamlEx.Message}");
-	}
-
-	/// <summary>
-	/// Runs on a client when the server's text arrives: the entries replace the local ones and the
-	/// local file is rewritten with the received text. The empty default is ignored, and text that
-	/// does not parse leaves everything as it was.
-	/// </summary>
-	private static void OnYamlDataChanged()
-	{
-		if (_syncedYamlData == null || string.IsNullOrEmpty(_syncedYamlData.Value))
-			return;
-
-		try
-		{
-			string yaml = _syncedYamlData.Value;
-			_saddleConfigs = _deserializer.Deserialize<Dictionary<string, SaddleConfig>>(yaml) ?? new Dictionary<string, SaddleConfig>();
-			Directory.CreateDirectory(ConfigFolderPath);
-			File.WriteAllText(ConfigFilePath, yaml);
-		}
-		catch (Exception ex)
-		{
-			WildBearsPlugin.WildBearsLogger.LogError($"Error applying synced saddle config: {ex}");
-		}
-	}
+	public static void ReloadAndApply() => _file.ReloadAndApply();
 }
