@@ -61,11 +61,7 @@ public partial class ZRoutedRpc
         instance = this;
     }
 
-    public void Register(string name, Action<long, ZPackage> f) => m_functions[name] = f;
-
     public void Register<T>(string name, Action<long, T> f) => m_functions[name] = (sender, package) => f(sender, (T)(object)package);
-
-    public void InvokeRoutedRPC(string methodName, params object[] parameters) => InvokeRoutedRPC(Everybody, methodName, parameters);
 
     // The package arrives as a receiver would read it off the wire: a fresh package of the same bytes.
     public void InvokeRoutedRPC(long targetPeerID, string methodName, params object[] parameters)
