@@ -107,8 +107,9 @@ namespace ItemManager
     }
 
     /// <summary>
-    /// A localization token of an item. English(text) gives the game's Localization that text; when the target
-    /// field holds no "$token" yet, one is made from the fallback and written back.
+    /// A localization token of an item or piece (PieceManager uses it too). English(text) gives the game's
+    /// Localization that text; when the target field holds no "$token" yet, one is made from the fallback and written
+    /// back.
     /// </summary>
     public class LocalizeKey
     {

@@ -117,41 +117,6 @@ namespace PieceManager
         public void Add(string tool) => Tools.Add(tool);
     }
 
-    /// <summary>
-    /// A localization token of a piece. English(text) gives the game's Localization that text; when the Piece holds
-    /// no "$token" yet, one is made from the fallback and written back.
-    /// </summary>
-    public class LocalizeKey
-    {
-        internal static readonly Dictionary<string, string> Words = new();
-
-        private readonly Func<string> get;
-        private readonly Action<string> set;
-        private readonly string fallbackKey;
-
-        internal LocalizeKey(Func<string> get, Action<string> set, string fallbackKey)
-        {
-            this.get = get;
-            this.set = set;
-            this.fallbackKey = fallbackKey;
-        }
-
-        public LocalizeKey English(string text)
-        {
-            string current = get();
-            string key = !string.IsNullOrEmpty(current) && current.StartsWith("$") ? current.Substring(1) : fallbackKey;
-            if (current != "$" + key) set("$" + key);
-            Words[key] = text;
-            Localization.instance.AddWord(key, text);
-            return this;
-        }
-
-        internal static void AddAllWords()
-        {
-            foreach (KeyValuePair<string, string> word in Words) Localization.instance.AddWord(word.Key, word.Value);
-        }
-    }
-
     public class BuildPiece
     {
         public static bool ConfigurationEnabled = true;
@@ -163,8 +128,8 @@ namespace PieceManager
         private static bool patched;
 
         public GameObject Prefab { get; }
-        public LocalizeKey Name { get; }
-        public LocalizeKey Description { get; }
+        public ItemManager.LocalizeKey Name { get; }
+        public ItemManager.LocalizeKey Description { get; }
         public RequiredItemList RequiredItems = new();
         public BuildingPieceCategory Category = new();
         public CraftingStationList Crafting = new();
@@ -181,9 +146,9 @@ namespace PieceManager
 
             string lowerName = Prefab.name.Replace(" ", "_").ToLowerInvariant();
             global::Piece PieceOf() => Prefab.GetComponent<global::Piece>();
-            Name = new LocalizeKey(() => PieceOf()?.m_name, v => { if (PieceOf() is { } p) p.m_name = v; },
+            Name = new ItemManager.LocalizeKey(() => PieceOf()?.m_name, v => { if (PieceOf() is { } p) p.m_name = v; },
                 "piece_" + lowerName);
-            Description = new LocalizeKey(() => PieceOf()?.m_description, v => { if (PieceOf() is { } p) p.m_description = v; },
+            Description = new ItemManager.LocalizeKey(() => PieceOf()?.m_description, v => { if (PieceOf() is { } p) p.m_description = v; },
                 "piece_" + lowerName + "_description");
 
             RegisteredPieces.Add(this);
@@ -212,7 +177,7 @@ namespace PieceManager
         private static void ObjectDBAwakePostfix(ObjectDB __instance)
         {
             foreach (BuildPiece piece in RegisteredPieces) piece.ApplyChanges();
-            LocalizeKey.AddAllWords();
+            ItemManager.LocalizeKey.AddAllWords();
         }
 
         /// <summary>
