@@ -60,7 +60,9 @@ public static class Reload
 		_watcher?.Dispose();
 		_watcher = new FileSystemWatcher(ConfigFolderPath, "*.yml")
 		{
-			NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName | NotifyFilters.Size
+			NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName | NotifyFilters.Size,
+			// The reload touches the game's objects, which only the main thread may do.
+			SynchronizingObject = ThreadingHelper.SynchronizingObject
 		};
 		_watcher.Changed += OnFileChanged;
 		_watcher.Created += OnFileChanged;
