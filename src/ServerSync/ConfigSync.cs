@@ -138,9 +138,10 @@ public class ConfigSync
     [HarmonyPatch(typeof(ZNet), nameof(ZNet.RPC_PeerInfo))]
     private static class SendOnPeerJoinPatch
     {
-        private static void Postfix(ZNet __instance, ZNetPeer peer)
+        private static void Postfix(ZNet __instance, ZRpc rpc)
         {
             if (!__instance.IsServer()) return;
+            ZNetPeer peer = __instance.GetPeer(rpc);
             foreach (var configSync in configSyncs)
             {
                 configSync.Send(peer.m_uid, configSync.allConfigs, configSync.allCustomValues);

@@ -1,4 +1,4 @@
-// Stand-in for the game's network classes ZNet, ZNetPeer, ZRoutedRpc and ZPackage (the game is a host: not rebuilt).
+// Stand-in for the game's network classes ZNet, ZNetPeer, ZRpc, ZRoutedRpc and ZPackage (the game is a host: not rebuilt).
 // No sockets: a routed RPC hands its package to the handler registered under that name, nothing more.
 using System;
 using System.Collections.Generic;
@@ -31,17 +31,26 @@ public partial class ZNet : MonoBehaviour
 
     public bool IsServer() => m_isServer;
 
-    // The host calls it when a client joins.
+    // The host adds a connecting client's peer to m_peers, then calls this with the info the client
+    // sends over that peer's connection: its uid.
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void RPC_PeerInfo(ZNetPeer peer)
+    public void RPC_PeerInfo(ZRpc rpc, ZPackage pkg)
     {
-        m_peers.Add(peer);
+        GetPeer(rpc).m_uid = pkg.ReadLong();
     }
+
+    public ZNetPeer GetPeer(ZRpc rpc) => m_peers.Find(peer => peer.m_rpc == rpc);
 }
 
 public partial class ZNetPeer
 {
+    public ZRpc m_rpc;
     public long m_uid;
+}
+
+// A peer's connection.
+public partial class ZRpc
+{
 }
 
 public partial class ZRoutedRpc
@@ -92,9 +101,11 @@ public partial class ZPackage
 
     public void Write(string data) => m_writer.Write(data ?? "");
     public void Write(int data) => m_writer.Write(data);
+    public void Write(long data) => m_writer.Write(data);
 
     public string ReadString() => m_reader.ReadString();
     public int ReadInt() => m_reader.ReadInt32();
+    public long ReadLong() => m_reader.ReadInt64();
 
     public byte[] GetArray()
     {

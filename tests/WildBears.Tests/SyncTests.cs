@@ -142,12 +142,15 @@ public class SyncTests
         float before = Health, cost = Config.AttackStaminaCost.Value;
         var handler = ZRoutedRpc.instance.m_functions[Rpc];
         var sent = Capture();
-        var peer = new ZNetPeer { m_uid = 2 };
+        var peer = new ZNetPeer { m_rpc = new ZRpc() };
+        var info = new ZPackage();
+        info.Write(2L);
         // The client rewrites every holder's file from what arrived.
         var others = new[] { "Attacks.yml", "Items.yml", "Pieces.yml", "Inventory.yml", "Saddles.yml" }.Select(Game.Yaml).ToDictionary(file => file, File.ReadAllText);
         try
         {
-            ZNet.instance.RPC_PeerInfo(peer);
+            ZNet.instance.m_peers.Add(peer);
+            ZNet.instance.RPC_PeerInfo(peer.m_rpc, new ZPackage(info.GetArray()));
             byte[] join = Assert.Single(Taken(sent));
             var package = new ZPackage(join);
             var values = new Dictionary<string, string>();
