@@ -581,6 +581,8 @@ public static class Creature
 
 				// MovementSwimming
 				sb.AppendLine("  # ===== MOVEMENT - SWIMMING =====");
+				sb.AppendLine($"{PadToColumn($"  can_swim: {config.CanSwim?.ToString().ToLower()}", 100)}# Default: {config.CanSwim?.ToString().ToLower()} | Options: true, false | Can swim");
+				sb.AppendLine($"{PadToColumn($"  swim_depth: {F(config.SwimDepth)}", 100)}# Default: {F(config.SwimDepth)} | Depth at which it swims");
 				sb.AppendLine($"{PadToColumn($"  swim_speed: {F(config.SwimSpeed)}", 100)}# Default: {F(config.SwimSpeed)} | Swimming speed");
 				sb.AppendLine($"{PadToColumn($"  swim_turn_speed: {F(config.SwimTurnSpeed)}", 100)}# Default: {F(config.SwimTurnSpeed)} | Turn speed while swimming");
 				sb.AppendLine($"{PadToColumn($"  swim_acceleration: {F(config.SwimAcceleration)}", 100)}# Default: {F(config.SwimAcceleration)} | Swimming acceleration");
@@ -813,9 +815,10 @@ public static class Creature
 					sb.AppendLine($"{PadToColumn($"  drops:", 100)}# Drops configuration for this creature ({config.Drops.Count} items configured)");
 					foreach (var drop in config.Drops)
 					{
-						string dropMinValue = FN(drop.Value.Amount?.Min) ?? "1.0";
-						string dropMaxValue = FN(drop.Value.Amount?.Max) ?? "1.0";
-						string dropChanceValue = FN(drop.Value.DropChance);
+						// A missing amount or chance is written as the 1 that ApplyYamlToCreature uses for it.
+						string dropMinValue = FN(drop.Value.Amount?.Min ?? 1f);
+						string dropMaxValue = FN(drop.Value.Amount?.Max ?? 1f);
+						string dropChanceValue = FN(drop.Value.DropChance ?? 1f);
 
 						sb.AppendLine($"{PadToColumn($"    {drop.Key}:", 100)}# Default: {drop.Key} | Drop item configuration");
 						sb.AppendLine($"{PadToColumn($"      amount:", 100)}# Default: min-max range | Amount range for this drop");

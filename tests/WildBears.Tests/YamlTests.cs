@@ -95,10 +95,11 @@ public class YamlTests
         var oldDrops = drops.m_drops.ToList();
         try
         {
-            Edit("Creatures.yml", text => Set(text, Brown, "drops", HoneyCakeDrop), () =>
+            // A drop with no amount or chance gets one of each at a chance of 1.
+            Edit("Creatures.yml", text => Set(text, Brown, "drops", HoneyCakeDrop + "\n    wb_sockeye_roe: {}"), () =>
             {
                 Assert.True(Game.WaitFor(() => drops.m_drops.Any(d => d.m_prefab.name == "wb_honeycake")));
-                // Writes the file again from what was read, a drop included.
+                // Writes the file again from what was read, both drops included.
                 Registration.Creature.RefreshConfigsFromPrefabs();
                 var file = Strict.Deserialize<Dictionary<string, CreatureConfig>>(File.ReadAllText(Game.Yaml("Creatures.yml")));
                 foreach (var creature in Creatures())
@@ -107,8 +108,8 @@ public class YamlTests
                     var written = file[creature.Prefab.name];
                     foreach (var property in typeof(CreatureConfig).GetProperties())
                     {
-                        // can_swim and swim_depth are never written; drops: {} leaves the drops alone.
-                        if (property.Name is "CanSwim" or "SwimDepth" || property.Name == "Drops" && written.Drops.Count == 0) continue;
+                        // drops: {} leaves the drops alone.
+                        if (property.Name == "Drops" && written.Drops.Count == 0) continue;
                         string before = Show(property.GetValue(registered)), after = Show(property.GetValue(written));
                         // An unset number is written as 0.
                         Assert.True(before == after || before == "" && after == "0", $"{creature.Prefab.name}.{property.Name}: {before} read back as {after}");
