@@ -63,7 +63,7 @@ public static class Item
     PondNoodleEgg.DropsFrom.Add("Serpent", 1f, 1, 1);
 
     BambooBundle = new ItemManager.Item(bundleName, "wb_bamboo_bundle", "assets");
-    BambooBundle.Name.English("wb_bamboo_bundle");
+    BambooBundle.Name.English("Bamboo Bundle");
     BambooBundle.Description.English("A bundle of bamboo for your panda bear");
 
     Pusheen = new ItemManager.Item(bundleName, "wb_pusheen", "assets");
