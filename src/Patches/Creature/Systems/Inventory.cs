@@ -26,7 +26,7 @@ namespace WildBears.Patches.Creature.Systems
         /// Patch to add inventory storage to Tameable creatures
         /// </summary>
         [HarmonyPatch(typeof(Tameable), nameof(Tameable.Awake))]
-        private static class Tameable_Awake_Patchx
+        private static class Tameable_Awake_Patch
         {
             /// <summary>
             /// Runs for every Tameable. Only prefabs with an inventory YAML config get a container.
@@ -98,7 +98,7 @@ namespace WildBears.Patches.Creature.Systems
         /// Patch to handle inventory interaction on tamed creatures
         /// </summary>
         [HarmonyPatch(typeof(Tameable), nameof(Tameable.Interact))]
-        private static class Tameable_Interact_Patchx
+        private static class Tameable_Interact_Patch
         {
             /// <summary>
             /// Returning true lets the original Interact run. Returning false skips it.
