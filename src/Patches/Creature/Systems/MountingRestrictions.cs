@@ -106,12 +106,12 @@ public static class MountingRestrictions
     /// Prevents mounting creatures from on top by checking player height
     /// </summary>
     [HarmonyPatch(typeof(Sadle), nameof(Sadle.Interact))]
-    [HarmonyPriority(600)] // Higher priority to run before other prefixes
+    [HarmonyPriority(Priority.High)] // Higher priority to run before other prefixes
     public static class PreventMountingFromOnTop
     {
         /// <summary>
-        /// HarmonyPriority 600 is above Harmony's normal 400, so this prefix runs before
-        /// normal-priority prefixes.
+        /// Priority.High is above Priority.Normal, so this prefix runs before normal-priority
+        /// prefixes.
         /// </summary>
         private static bool Prefix(Sadle __instance, Humanoid character, bool repeat, bool alt)
         {
