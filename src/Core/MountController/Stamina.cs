@@ -12,7 +12,7 @@ public class Stamina : MonoBehaviour
     /// Static, so every mount shares it. Update sets it whenever stamina is below the global attack
     /// cost, ignoring per-attack costs.
     /// </summary>
-    internal static bool m_wasStaminaDrained = false;
+    internal static bool s_wasStaminaDrained = false;
     private ZNetView m_nview = null;
     private Sadle m_saddle = null;
     
@@ -33,7 +33,7 @@ public class Stamina : MonoBehaviour
         {
             float stamina = m_saddle.GetStamina();
             if (stamina < Config.AttackStaminaCost.Value)
-                m_wasStaminaDrained = true;
+                s_wasStaminaDrained = true;
         }
     }
 
