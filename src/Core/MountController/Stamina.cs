@@ -63,9 +63,7 @@ public class Stamina : MonoBehaviour
         float stamina = m_saddle.GetStamina();
         float attackCost = GetAttackStaminaCost(attackPrefabName);
         
-        bool canAttack = stamina >= attackCost;
-        
-        return canAttack;
+        return stamina >= attackCost;
     }
     
     public bool CanJump()
@@ -76,9 +74,7 @@ public class Stamina : MonoBehaviour
         float stamina = m_saddle ? m_saddle.GetStamina() : 0f;
         float cost = Config.JumpStaminaCost.Value;
         
-        bool canJump = stamina >= cost;
-        
-        return canJump;
+        return stamina >= cost;
     }
 
     public void OnAttackStart(string attackPrefabName = null)
