@@ -48,7 +48,7 @@ public static class Effect
     public static GameObject StonePlaceSFX { get; private set; } = null!;
     public static GameObject StoneDestroyedSFX { get; private set; } = null!;
     public static GameObject PickablePickSFX { get; private set; } = null!;
-    public static GameObject PickablebonusSFX { get; private set; } = null!;
+    public static GameObject PickableBonusSFX { get; private set; } = null!;
 
     // Other Sound Effects
     public static GameObject PlayerWhistleSFX { get; private set; } = null!;
@@ -249,7 +249,7 @@ public static class Effect
         StonePlaceSFX = PrefabManager.RegisterPrefab(bundleName, "sfx_wb_stone_place");
         StoneDestroyedSFX = PrefabManager.RegisterPrefab(bundleName, "sfx_wb_stone_destroyed");
         PickablePickSFX = PrefabManager.RegisterPrefab(bundleName, "sfx_wb_pickable_pick");
-        PickablebonusSFX = PrefabManager.RegisterPrefab(bundleName, "sfx_wb_pickable_bonus");
+        PickableBonusSFX = PrefabManager.RegisterPrefab(bundleName, "sfx_wb_pickable_bonus");
         
         #endregion
         
