@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using WildBears.YAML;
 using UnityEngine;
-using UnityEngine;
 
 namespace WildBears.Registration
 {
