@@ -107,7 +107,7 @@ public static class Item
       item.Configurable = config;
       var yamlData = ExtractItemConfig(item);
 
-      // Register with YamlManagement
+      // Register with the item YAML file
       WildBearsPlugin.ItemYaml?.RegisterItem(item, yamlData);
     }
   }

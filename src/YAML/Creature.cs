@@ -93,7 +93,7 @@ public static class Creature
 			// the file contents.
 			var yamlConfigs = new Dictionary<string, CreatureConfig>(_creatureConfigs);
 
-			// FIRST PASS: Try to load existing file
+			// Try to load the existing file
 			// If file doesn't exist, still proceed to merge instances
 			if (File.Exists(ConfigFilePath))
 			{
